@@ -16,13 +16,19 @@ public partial class YxMod : MonoBehaviour
     public static bool QiangZhiGengXin = false; //强制更新
     public static long dllSize = 0; // 核心程序的大小
     public static string dllurl = ""; //更新地址
+    public static string iniurl = "http://update.example/meh.ini"; //同步地址
     public static bool downOK = false; //下载完成
     public static bool downNO = false; //下载失败
     public static bool dllSizeOK = false; //本地下载的文档与云文件大小一样
 
+    void Start()
+    {
+        StartCoroutine(TongBu());
+    }
+
     IEnumerator TongBu()
     {
-        string path = "http://update.example/meh.ini";
+        string path = iniurl;
         var www = UnityWebRequest.Get(path);
 
         yield return www.SendWebRequest();
