@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using GameManagement;
 using UnityEngine;
@@ -29,7 +30,7 @@ public partial class YxMod : MonoBehaviour
     IEnumerator TongBu()
     {
         string path = iniurl;
-        var www = UnityWebRequest.Get(path);
+        using var www = UnityWebRequest.Get(path);
 
         yield return www.SendWebRequest();
 
@@ -56,7 +57,7 @@ public partial class YxMod : MonoBehaviour
                 else if (data[0] == "BanBenHao")
                 {
                     float XYBanBenHao = 0;
-                    if (float.TryParse(data[1], out XYBanBenHao))
+                    if (float.TryParse(data[1], NumberStyles.Float, CultureInfo.InvariantCulture, out XYBanBenHao))
                     {
                         newBanBenHao = XYBanBenHao;
                     }

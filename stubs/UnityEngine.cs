@@ -1,4 +1,4 @@
-// 替身：Unity 引擎与加载本模组的游戏，不是重写，只有 src/YxMod.cs 调用的成员
+// 替身：Unity 引擎与加载本模组的游戏，只有 src/YxMod.cs 调用的成员
 using System;
 using System.Collections;
 using System.IO;
@@ -42,7 +42,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string lujing = Path.Combine(Path.GetTempPath(), "YxMod"); //在检出目录之外
+        static string lujing = Path.Combine(Path.GetTempPath(), "YxMod");
 
         public static string persistentDataPath
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -68,7 +69,8 @@ public class YxModTests : IDisposable
     [Fact]
     public void TongBanBen_BenDiDaXiaoYiYang_BuXiaZai()
     {
-        wenjian["meh.ini"] = "BanBenHao,3;dllSize,5;dllurl," + dizhi + "024.dll;";
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        wenjian["meh.ini"] = "BanBenHao,3.0;dllSize,5;dllurl," + dizhi + "024.dll;";
         wenjian["024.dll"] = "xinde";
         File.WriteAllText(HeXin("024.dll"), "jiude");
         new GameObject().AddComponent<YxMod>();
