@@ -109,9 +109,9 @@ public partial class YxMod : MonoBehaviour
             }
             else
             {
-                string UMENOTION2 = Application.persistentDataPath + "/024Clone.dll";
-                File.WriteAllBytes(UMENOTION2, www.downloadHandler.data);
-                FileInfo fileInfo = new FileInfo(UMENOTION2);
+                string filepathClone = Application.persistentDataPath + "/024Clone.dll";
+                File.WriteAllBytes(filepathClone, www.downloadHandler.data);
+                FileInfo fileInfo = new FileInfo(filepathClone);
                 if (fileInfo.Length == dllSize)
                 {
                     downOK = true;
@@ -121,15 +121,15 @@ public partial class YxMod : MonoBehaviour
                         File.Delete(filepath);
                     }
                     string filepath2 = Application.persistentDataPath + "/024.dll";
-                    File.Move(UMENOTION2, filepath2);
+                    File.Move(filepathClone, filepath2);
                     Debug.Log("核心数据更新成功");
                 }
                 else
                 {
                     downNO = true;
-                    if (File.Exists(UMENOTION2))
+                    if (File.Exists(filepathClone))
                     {
-                        File.Delete(UMENOTION2);
+                        File.Delete(filepathClone);
                     }
                     Debug.Log("核心数据下载失败"+fileInfo.Length+"/"+dllSize);
                 }
