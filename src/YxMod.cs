@@ -120,8 +120,7 @@ public partial class YxMod : MonoBehaviour
                     {
                         File.Delete(filepath);
                     }
-                    string filepath2 = Application.persistentDataPath + "/024.dll";
-                    File.Move(filepathClone, filepath2);
+                    File.Move(filepathClone, filepath);
                     Debug.Log("核心数据更新成功");
                 }
                 else
