@@ -41,8 +41,8 @@ public partial class YxMod : MonoBehaviour
         else
         {
             Debug.Log("24561点击率同步");
-            string txet = www.downloadHandler.text.Replace("\r\n", "");
-            string[] lines = txet.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            string text = www.downloadHandler.text.Replace("\r\n", "");
+            string[] lines = text.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < lines.Length; i++)
             {
                 string[] data = lines[i].Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
